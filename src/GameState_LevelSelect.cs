@@ -207,6 +207,8 @@ namespace GrappleBoy
 
 			//Reset members
 			moveTimer = NORMAL_MOVE_TIME;
+			// a button still held from the last screen is no new press here
+			pgps = GamePad.GetState(Game1.ControllingPlayer);
 			// The list scrolls 74 px per level, the same row height used by the level strip and
 			// the award icons. Starting at the target offset avoids a lerp slide when the screen
 			// opens.
@@ -432,7 +434,7 @@ namespace GrappleBoy
 
 			//static
 			spriteBatch.Draw(bg_day, new Rectangle(0, 0, 1280, 720), Color.White);
-			spriteBatch.Draw(bg_night, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (byte)SkyAlpha));
+			spriteBatch.Draw(bg_night, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, SkyAlpha));
 
 			//sun and moon
 			spriteBatch.Draw(sun, new Vector2(300, -300 + levelPositionOffset * 0.75f), Color.White);
@@ -440,10 +442,10 @@ namespace GrappleBoy
 
 			//clouds (lowest)
 			spriteBatch.Draw(cloud2_day, new Vector2(216, -120 + levelPositionOffset * 0.125f), Color.White);
-			spriteBatch.Draw(cloud2_night, new Vector2(216, -120 + levelPositionOffset * 0.125f), new Color(255,255,255,(byte)SkyAlpha));
+			spriteBatch.Draw(cloud2_night, new Vector2(216, -120 + levelPositionOffset * 0.125f), new Color(255,255,255,SkyAlpha));
 
 			spriteBatch.Draw(cloud3_day, new Vector2(1, -160 + levelPositionOffset * 0.175f), Color.White);
-			spriteBatch.Draw(cloud3_night, new Vector2(1, -160 + levelPositionOffset * 0.175f), new Color(255,255,255,(byte)SkyAlpha));
+			spriteBatch.Draw(cloud3_night, new Vector2(1, -160 + levelPositionOffset * 0.175f), new Color(255,255,255,SkyAlpha));
 
 			//higher bg's
 			spriteBatch.Draw(bgTrees, new Vector2(0, 467 + levelPositionOffset * 0.14f), Color.White);
@@ -460,10 +462,10 @@ namespace GrappleBoy
 
 			//clouds (higher)
 			spriteBatch.Draw(cloud3_day, new Vector2(528, -35 + levelPositionOffset * 0.225f), Color.White);
-			spriteBatch.Draw(cloud3_night, new Vector2(528, -35 + levelPositionOffset * 0.225f), new Color(255, 255, 255, (byte)SkyAlpha));
+			spriteBatch.Draw(cloud3_night, new Vector2(528, -35 + levelPositionOffset * 0.225f), new Color(255, 255, 255, SkyAlpha));
 
 			spriteBatch.Draw(cloud2_day, new Vector2(971, -188 + levelPositionOffset * 0.275f), Color.White);
-			spriteBatch.Draw(cloud2_night, new Vector2(971, -188 + levelPositionOffset * 0.275f), new Color(255, 255, 255, (byte)SkyAlpha));
+			spriteBatch.Draw(cloud2_night, new Vector2(971, -188 + levelPositionOffset * 0.275f), new Color(255, 255, 255, SkyAlpha));
 
 			spriteBatch.End();
 

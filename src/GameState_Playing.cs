@@ -600,10 +600,10 @@ namespace GrappleBoy
 			int endY;
 
 			startX = Game1.Camera.ViewArea.Left / Game1.TileSize;
-			endX = Game1.Camera.ViewArea.Right / Game1.TileSize;
+			endX = Game1.Camera.ViewArea.Right / Game1.TileSize + 1;
 
 			startY = Game1.Camera.ViewArea.Top / Game1.TileSize;
-			endY = Game1.Camera.ViewArea.Bottom / Game1.TileSize;
+			endY = Game1.Camera.ViewArea.Bottom / Game1.TileSize + 1;
 
 			if (startX < 0) { startX = 0; }
 			// The end bounds are exclusive and are clamped to the grid size so the index never
@@ -661,10 +661,10 @@ namespace GrappleBoy
 			int endY;
 
 			startX = Game1.Camera.ViewArea.Left / Game1.TileSize;
-			endX = Game1.Camera.ViewArea.Right / Game1.TileSize;
+			endX = Game1.Camera.ViewArea.Right / Game1.TileSize + 1;
 
 			startY = Game1.Camera.ViewArea.Top / Game1.TileSize;
-			endY = Game1.Camera.ViewArea.Bottom / Game1.TileSize;
+			endY = Game1.Camera.ViewArea.Bottom / Game1.TileSize + 1;
 
 			if (startX < 0) { startX = 0; }
 			if (endX > Cols) { endX = Cols; }

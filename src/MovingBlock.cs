@@ -162,8 +162,6 @@ namespace GrappleBoy
             if (tile != 9 && tile != 1)
                 return;
 
-            base.onTileCollision_LeftSide(currentI);
-
             // Pauses and reverses the block's direction
             pauseTimer = pauseTime;
             preservedVelocity = Velocity * -1;
@@ -171,6 +169,7 @@ namespace GrappleBoy
             // component, so vertical motion continues after the pause.
             preservedVelocity.Y *= -1;
 
+            base.onTileCollision_LeftSide(currentI);
             Velocity = Vector2.Zero;
         }
         protected override void onTileCollision_RightSide(int currentI)
@@ -180,16 +179,28 @@ namespace GrappleBoy
             if (tile != 9 && tile != 1)
                 return;
 
-            base.onTileCollision_RightSide(currentI);
-
             // Pauses and reverses the block's direction
             pauseTimer = pauseTime;
             preservedVelocity = Velocity * -1;
             preservedVelocity.Y *= -1;
 
+            base.onTileCollision_RightSide(currentI);
             Velocity = Vector2.Zero;
         }
 
         #endregion
+
+        public override void customDraw(SpriteBatch spriteBatch)
+        {
+            spriteBatch.Draw(blockSprite, Bounds, Color.White);
+
+            // two eyes, their pupils moved by eyePos
+            for (int side = -1; side <= 1; side += 2)
+            {
+                Vector2 eye = Center + new Vector2(side * width / 5f, -height / 8f);
+                spriteBatch.Draw(game.Empty, new Rectangle((int)eye.X - 6, (int)eye.Y - 6, 12, 12), Color.White);
+                spriteBatch.Draw(game.Empty, new Rectangle((int)(eye.X + eyePos.X) - 3, (int)(eye.Y + eyePos.Y) - 3, 6, 6), Color.Black);
+            }
+        }
     }
 }
