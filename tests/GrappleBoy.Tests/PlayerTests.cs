@@ -18,6 +18,17 @@ namespace GrappleBoy.Tests
 ##########") { }
 	}
 
+	public class BlockRoom : Level
+	{
+		public BlockRoom(Game1 game) : base(game, @"
+##########
+#........#
+#.P......#
+#.H......#
+#........#
+##########") { }
+	}
+
 	public class PlayerTests
 	{
 		private static Game1 game { get { return GameHost.Game; } }
@@ -80,6 +91,17 @@ namespace GrappleBoy.Tests
 
 			GameHost.Press(60);
 			Assert.InRange(Game1.Player.Center.Y, start - 1, start + 1);
+		}
+
+		[Fact]
+		public void PlayerStandsOnAMovingBlockAndIsCarried()
+		{
+			play<BlockRoom>();
+			Vector2 start = Game1.Player.Center;
+			GameHost.Frames(60);
+
+			Assert.InRange(Game1.Player.Center.X - start.X, 100, 130);
+			Assert.InRange(Game1.Player.Center.Y, start.Y - 1, start.Y + 3);
 		}
 
 		[Fact]
