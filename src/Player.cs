@@ -71,7 +71,8 @@ namespace GrappleBoy
 
 		public override void customUpdate(GameTime gameTime)
 		{
-			gps = GamePad.GetState(Game1.ControllingPlayer);
+			// a round dead zone, so that the aim is not pulled toward the axes
+			gps = GamePad.GetState(Game1.ControllingPlayer, GamePadDeadZone.Circular);
 			GameState_Playing playing = GameState_Playing.GetInstance(game);
 
 			if (pressed(Buttons.Start)) { playing.Pause(); }
