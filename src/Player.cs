@@ -181,7 +181,8 @@ namespace GrappleBoy
 				block.TouchingPlayer = false;
 
 				float overlapX = Math.Min(MaxX, block.MaxX) - Math.Max(MinX, block.MinX);
-				float overlapY = Math.Min(MaxY, block.MaxY) - Math.Max(MinY, block.MinY);
+				// the feet are kept 2 px above a block, level with the tiles beside the block's stops
+				float overlapY = Math.Min(MaxY + 2, block.MaxY) - Math.Max(MinY, block.MinY);
 				if (overlapX <= 0 || overlapY < 0) { continue; }
 
 				if (overlapY <= overlapX)
@@ -226,10 +227,10 @@ namespace GrappleBoy
 			}
 		}
 
-		// a floor tile just under the feet
+		// a floor tile just under the feet (they rest 1 px above it, give or take rounding)
 		private bool floorBelow()
 		{
-			int i = (int)Math.Floor((MaxY + 1) / Game1.TileSize);
+			int i = (int)Math.Floor((MaxY + 2) / Game1.TileSize);
 			for (int j = minJ; j <= maxJ; j++)
 			{
 				if (tileAt(i, j) == 1) { return true; }
