@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -45,20 +46,23 @@ namespace GrappleBoy.Tests
 			GameHost.Frames(5);
 		}
 
+		// each tile of the current level that holds the value
+		private static void forEachTile(int value, Action<int, int> action)
+		{
+			int[,] grid = game.CurrentLevel.Grid_Collision;
+			for (int i = 0; i < grid.GetLength(0); i++)
+			{
+				for (int j = 0; j < grid.GetLength(1); j++)
+				{
+					if (grid[i, j] == value) { action(i, j); }
+				}
+			}
+		}
+
 		// puts the player on the goal and waits for the completed menu
 		private static void reachGoal()
 		{
-			GameHost.Run(() =>
-			{
-				int[,] grid = game.CurrentLevel.Grid_Collision;
-				for (int i = 0; i < grid.GetLength(0); i++)
-				{
-					for (int j = 0; j < grid.GetLength(1); j++)
-					{
-						if (grid[i, j] == 3) { Game1.Player.Center = new Vector2(j + 0.5f, i + 0.5f) * Game1.TileSize; }
-					}
-				}
-			});
+			GameHost.Run(() => forEachTile(3, (i, j) => Game1.Player.Center = new Vector2(j + 0.5f, i + 0.5f) * Game1.TileSize));
 			GameHost.Frames(30);
 			Assert.Equal(GameMode.Completed, playing.GameMode);
 		}
@@ -180,14 +184,7 @@ namespace GrappleBoy.Tests
 				game.SetHighScore(7000, 2);
 				Assert.Equal(new[] { 6000, 0, 0 }, new[] { game.SaveGameData.levelTimes[2], game.SaveGameData.levelNoGrounds[2], game.SaveGameData.levelGotItems[2] });
 
-				int[,] grid = game.CurrentLevel.Grid_Collision;
-				for (int i = 0; i < grid.GetLength(0); i++)
-				{
-					for (int j = 0; j < grid.GetLength(1); j++)
-					{
-						if (grid[i, j] == 2) { game.CurrentLevel.CollectItem(i, j); }
-					}
-				}
+				forEachTile(2, game.CurrentLevel.CollectItem);
 				Game1.Player.TouchedFloorCount = 3;
 
 				game.SetHighScore(5000, 2);
