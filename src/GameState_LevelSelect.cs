@@ -264,8 +264,8 @@ namespace GrappleBoy
 			// selectable. The setter clamps to 19, so clearing all 20 still yields 19.
 			HighestUnlockedLevel = unlockedLvl;
 
-			// Reaching 19 counts as beating the game, which means 19 saved times are enough.
-			if(unlockedLvl >= MAX_LEVEL - 1)
+			// A saved time on all 20 levels counts as beating the game.
+			if(unlockedLvl >= MAX_LEVEL)
 			{
 				Game1.Player.BeatGame = true;
 

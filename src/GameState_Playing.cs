@@ -218,7 +218,7 @@ namespace GrappleBoy
 			if (GameMode == GameMode.Playing)
 			{
 				// clock
-				levelTimer += gameTime.ElapsedGameTime.Milliseconds;
+				levelTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
 				// black bars
 				desiredBlackBarPos = MIN_BLACKBAR_POS;
@@ -649,7 +649,7 @@ namespace GrappleBoy
 		{
 			// for efficiency, we only draw the part of the array we can see
 
-			int tilesPerRow = tileSet.Width / Game1.TileSize;
+			int tilesPerRow = tileSet.Width / (Game1.TileSize + spaceAmount);
 
 			int Rows = tileArray.GetLength(0);
 			int Cols = tileArray.GetLength(1);

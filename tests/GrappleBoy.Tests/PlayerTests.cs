@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -28,6 +31,13 @@ namespace GrappleBoy.Tests
 #.H......#
 #........#
 ##########") { }
+	}
+
+	// solid but for the player's place, and larger than the view
+	public class WideRoom : Level
+	{
+		public WideRoom(Game1 game) : base(game, new string('#', 45) + "\n#." + new string('#', 43) + "\n#P" + new string('#', 43)
+			+ "\n" + string.Join("\n", Enumerable.Repeat(new string('#', 45), 22))) { }
 	}
 
 	public class PlayerTests
@@ -109,6 +119,35 @@ namespace GrappleBoy.Tests
 		}
 
 		[Fact]
+		public void TilesAreDrawnFromTheSpacedTileSetToTheEdgesOfTheView()
+		{
+			play<WideRoom>();
+			Color[] screen = GameHost.Run(() =>
+			{
+				// 20 tiles a row with 2 px between them: tile 22, the second of the second row, is green
+				Color[] tiles = new Color[680 * 68];
+				for (int x = 0; x < tiles.Length; x++) { tiles[x] = x >= 680 * 34 && x % 680 >= 34 && x % 680 < 68 ? Color.Lime : Color.Red; }
+				game.CurrentLevel.TileSet = new Texture2D(game.GraphicsDevice, 680, 68);
+				game.CurrentLevel.TileSet.SetData(tiles);
+				forEachTile(1, (i, j) => game.CurrentLevel.Grid_FG[i, j] = 22);
+
+				// the view's edges fall partway across a column and a row
+				Game1.Camera.Override(new Vector2(650, 370), 1f, 1f);
+				RenderTarget2D target = new RenderTarget2D(game.GraphicsDevice, 1280, 720);
+				game.GraphicsDevice.SetRenderTarget(target);
+				playing.customDraw((SpriteBatch)typeof(Game1).GetField("spriteBatch", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game), new GameTime());
+				game.GraphicsDevice.SetRenderTarget(null);
+				Color[] pixels = new Color[1280 * 720];
+				target.GetData(pixels);
+				return pixels;
+			});
+
+			Assert.Equal(Color.Lime, screen[360 * 1280 + 640]);
+			Assert.Equal(Color.Lime, screen[360 * 1280 + 1275]);
+			Assert.Equal(Color.Lime, screen[715 * 1280 + 640]);
+		}
+
+		[Fact]
 		public void RunningIntoTheGoalCompletesTheLevel()
 		{
 			play<TestRoom>();
@@ -150,6 +189,16 @@ namespace GrappleBoy.Tests
 		public void NextLevelSavesTheTimeAndAwardsThenPlaysOn()
 		{
 			play<Level1_50m>();
+
+			// 60 frames of a 60 a second game count one second
+			float timer = GameHost.Run(() =>
+			{
+				playing.ResetTimer();
+				for (int x = 0; x < 60; x++) { playing.customUpdate(new GameTime(TimeSpan.Zero, TimeSpan.FromTicks(166667))); }
+				return (float)typeof(GameState_Playing).GetField("levelTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(playing);
+			});
+			Assert.InRange(timer, 999, 1001);
+
 			reachGoal();
 			GameHost.Press(3, Buttons.A);
 
