@@ -133,7 +133,7 @@ namespace GrappleBoy.Tests
 
 				// the view's edges fall partway across a column and a row
 				Game1.Camera.Override(new Vector2(650, 370), 1f, 1f);
-				RenderTarget2D target = new RenderTarget2D(game.GraphicsDevice, 1280, 720);
+				using RenderTarget2D target = new RenderTarget2D(game.GraphicsDevice, 1280, 720);
 				game.GraphicsDevice.SetRenderTarget(target);
 				playing.customDraw((SpriteBatch)typeof(Game1).GetField("spriteBatch", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game), new GameTime());
 				game.GraphicsDevice.SetRenderTarget(null);
@@ -194,7 +194,7 @@ namespace GrappleBoy.Tests
 			float timer = GameHost.Run(() =>
 			{
 				playing.ResetTimer();
-				for (int x = 0; x < 60; x++) { playing.customUpdate(new GameTime(TimeSpan.Zero, TimeSpan.FromTicks(166667))); }
+				for (int x = 0; x < 60; x++) { playing.customUpdate(new GameTime(TimeSpan.Zero, game.TargetElapsedTime)); }
 				return (float)typeof(GameState_Playing).GetField("levelTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(playing);
 			});
 			Assert.InRange(timer, 999, 1001);
