@@ -17,11 +17,11 @@ namespace GrappleBoy
 	public class GameState_Playing : GameState
 	{
 		private const int MAX_BLACKBAR_POS = 144;
-		private const int MIN_BLACKBAR_POS = 00;
+		private const int MIN_BLACKBAR_POS = 0;
 
 		private const int FADE_SPEED = 8;
 		private const int MAX_FADE = 140;
-		private const int MIN_FADE = 00;
+		private const int MIN_FADE = 0;
 
 		private const float LERP_SPEED = 0.15f;
 
@@ -85,9 +85,9 @@ namespace GrappleBoy
 		private Texture2D playingPanel;
 		private Texture2D showHide;
 
-		private float blackBarPos = 00f;
-		private float desiredBlackBarPos = 00f;
-		private int blacknessAlpha = 00;
+		private float blackBarPos = MIN_BLACKBAR_POS;
+		private float desiredBlackBarPos = MIN_BLACKBAR_POS;
+		private int blacknessAlpha = MIN_FADE;
 
 		private int itemSelected = 0;
 		private float levelTimer = 0;
@@ -114,7 +114,7 @@ namespace GrappleBoy
 
 
 		/// <summary>
-		/// A very important variable for the pause screen, it controlls which word is highlighted. If the arrow is currently next to 
+		/// A very important variable for the pause screen, it controls which word is highlighted. If the arrow is currently next to 
 		/// "Resume", then ItemSelected should be equal to 0. If the arrow is currently next to the second option, then itemSelected should be equal to 1.
 		/// Change this variable as you wish, in order to move up and down the menu.
 		/// </summary>
@@ -184,9 +184,9 @@ namespace GrappleBoy
 			GameMode = GameMode.Playing;
 			ItemSelected = 0;
 
-			// set blackbardPos off screen
-			blackBarPos = 0;
-			blacknessAlpha = 0;
+			// set blackBarPos off screen
+			blackBarPos = MIN_BLACKBAR_POS;
+			blacknessAlpha = MIN_FADE;
 
 			// set item menu off screen
 			pWordPos = P_WORD_POS_OUT;
@@ -224,10 +224,10 @@ namespace GrappleBoy
 				desiredBlackBarPos = MIN_BLACKBAR_POS;
 
 				// black bg
-				if (blacknessAlpha > 0)
+				if (blacknessAlpha > MIN_FADE)
 				{
 					blacknessAlpha -= FADE_SPEED;
-					if (blacknessAlpha <= 0) { blacknessAlpha = 0; }
+					if (blacknessAlpha <= MIN_FADE) { blacknessAlpha = MIN_FADE; }
 				}
 
 				// displayInfo	( pWord | pPlayer | pMenu | cWord | cMenu )
@@ -283,9 +283,6 @@ namespace GrappleBoy
 			// completed
 			else
 			{
-				// black bars
-				desiredBlackBarPos = MAX_BLACKBAR_POS;
-
 				// black bars
 				desiredBlackBarPos = MAX_BLACKBAR_POS;
 
@@ -381,8 +378,8 @@ namespace GrappleBoy
 			spriteBatch.Draw(game.Empty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, blacknessAlpha));
 
 			// draw black bars
-			spriteBatch.Draw(game.Empty, new Rectangle(0, (int)(-144 + blackBarPos), 1280, 144), Color.Black);
-			spriteBatch.Draw(game.Empty, new Rectangle(0, (int)(720 - blackBarPos), 1280, 144), Color.Black);
+			spriteBatch.Draw(game.Empty, new Rectangle(0, (int)(-MAX_BLACKBAR_POS + blackBarPos), 1280, MAX_BLACKBAR_POS), Color.Black);
+			spriteBatch.Draw(game.Empty, new Rectangle(0, (int)(720 - blackBarPos), 1280, MAX_BLACKBAR_POS), Color.Black);
 
 			// draw level complete/pause menu
 			spriteBatch.Draw(pWordPause, pWordPos, Color.White);
