@@ -212,10 +212,10 @@ namespace GrappleBoy
 			// The list scrolls 74 px per level, the same row height used by the level strip and
 			// the award icons. Starting at the target offset avoids a lerp slide when the screen
 			// opens.
-			levelPositionOffset = (float)(ItemSelected * 74); 
+			levelPositionOffset = ItemSelected * 74;
 
 			//Update how bright the sky is
-			SkyAlpha = (int)((float)ItemSelected / MAX_LEVEL * 255) - 32;
+			SkyAlpha = (int)(ItemSelected / MAX_LEVEL * 255) - 32;
 
 			updateFlagPos();
 
@@ -270,17 +270,17 @@ namespace GrappleBoy
 				Game1.Player.BeatGame = true;
 
 				//count the item and no-ground awards of all levels
-				int getToggles = 0;
+				int awardCount = 0;
 				for(int x = 0; x <= MAX_LEVEL - 1; x++)
 				{
-					if(game.SaveGameData.levelGotItems[x] > 0) getToggles++;
+					if(game.SaveGameData.levelGotItems[x] > 0) awardCount++;
 
-					if(game.SaveGameData.levelNoGrounds[x] > 0) getToggles++;
+					if(game.SaveGameData.levelNoGrounds[x] > 0) awardCount++;
 
 				}
 				// All 20 levels must have both the item award and the no-ground award, 40 in
 				// total, before HardMode is cleared.
-				if(getToggles >= MAX_LEVEL * 2)
+				if(awardCount >= MAX_LEVEL * 2)
 				{
 					Game1.HardMode = false;
 				}
@@ -389,9 +389,9 @@ namespace GrappleBoy
 			//
 			//Animate Objects:
 			//
-			levelPositionOffset = MathHelper.Lerp(levelPositionOffset, (float)(ItemSelected * 74), 0.15f);
+			levelPositionOffset = MathHelper.Lerp(levelPositionOffset, ItemSelected * 74, 0.15f);
 			//Update how bright the sky is
-			SkyAlpha = (int)((float)ItemSelected / MAX_LEVEL * 255) - 32;
+			SkyAlpha = (int)(ItemSelected / MAX_LEVEL * 255) - 32;
 
 			updateFlagPos();
 		}
@@ -501,21 +501,21 @@ namespace GrappleBoy
 					// Award rows use the same 74 px spacing and 1480 base (20 * 74) as the level
 					// strip. Each row x sits 74 px higher than the one before, and each award has
 					// its own column within the awards texture.
-					spriteBatch.Draw(awards, new Vector2(141, -973 + levelPositionOffset + (1480)) + 
+					spriteBatch.Draw(awards, new Vector2(141, -973 + levelPositionOffset + 1480) + 
 						new Vector2(251, -55 - (x * 74)), new Rectangle(0, 0, 50, 47), new Color(255, 255, 255, 192));
 				}
 
 				//time target
 				if(levels_beatTarget[x] == 1)
 				{
-					spriteBatch.Draw(awards, new Vector2(191, -973 + levelPositionOffset + (1480)) + 
+					spriteBatch.Draw(awards, new Vector2(191, -973 + levelPositionOffset + 1480) + 
 						new Vector2(251, -55 - (x * 74)), new Rectangle(50, 0, 48, 47), new Color(255, 255, 255, 192));
 				}
 
 				//no grounds
 				if(game.SaveGameData.levelNoGrounds[x] > 0)
 				{
-					spriteBatch.Draw(awards, new Vector2(241, -973 + levelPositionOffset + (1480)) + 
+					spriteBatch.Draw(awards, new Vector2(241, -973 + levelPositionOffset + 1480) + 
 						new Vector2(251, -55 - (x * 74)), new Rectangle(100, 0, 47, 47), new Color(255, 255, 255, 192));
 				}
 			}
