@@ -82,7 +82,7 @@ namespace GrappleBoy
             else
             {
                 // Follow velocity vector
-                eyeVec = new Vector2(Velocity.X, Velocity.Y);
+                eyeVec = Velocity;
             }
 
             eyeVec.Normalize();
